@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using QuabeVio.HttpInstruments;
+using System.Threading.Tasks;
+using System.Linq;
+using QuabeVio.Shared.Data.Accounts;
+using QuabeVio.Shared.Data;
+using Amazon.Runtime;
+using Amazon.S3;
+using Amazon.S3.Model;
+using Amazon.S3.Transfer;
+using System.IO;
+using System.Collections.Specialized;
+using System.Text;
+using System.Web;
+
+namespace QuabeVio.Shared.Utils;
+
+public static class HttpUtils
+{
+    public static async Task<int> UploadLiveReplay(
+        PlayerAuthenticationInfo authInfo, string key, byte[] data)
+    {
+        return await HttpMarshal.PutBytes(
+            $"https://site.example/{key}",
+            data,
+            new()
+            {
+                {"AuthAccountUuid",     authInfo.AccountUuid},
+                {"AuthAccountPassword", authInfo.AccountPassword},
+            });
+    }
+
+    public static async Task<byte[]> DownloadLiveReplay(string key)
+    {
+        return await HttpMarshal.GetBytes(
+            $"https://site.example/{key}", new(), -1L);
+    }
+
+    public static async Task<byte[]> DownloadLiveReplayRange(string key, long startInclusive)
+    {
+        return await HttpMarshal.GetBytes(
+            $"https://site.example/{key}", new(), startInclusive);
+    }
+
+    // ---- Authenticated API helpers -----------------------------------------
+
+    internal static async Task<string> GetString(PlayerAuthenticationInfo authInfo, string apiEndpointPath, Dictionary<string,string>? requestParameters = null)
+    {
+        NameValueCollection requestQueryParameters = HttpUtility.ParseQueryString(string.Empty);
+        requestParameters?.ToList().ForEach(x => requestQueryParameters.Add(x.Key, x.Value == "" ? "~" : x.Value));
+        return await HttpMarshal.GetString($"https://site.example/api/{apiEndpointPath}{(requestQueryParameters.Count > 0 ? "?" + requestQueryParameters.ToString() : "")}", new()
+        {
+            {"AuthAccountUuid", authInfo.AccountUuid},
+            {"AuthAccountPassword", authInfo.AccountPassword}
+        });
+    }
+
+    internal static async Task<byte[]> GetBytes(PlayerAuthenticationInfo authInfo, string apiEndpointPath, Dictionary<string,string>? requestParameters = null)
+    {
+        NameValueCollection requestQueryParameters = HttpUtility.ParseQueryString(string.Empty);
+        requestParameters?.ToList().ForEach(x => requestQueryParameters.Add(x.Key, x.Value == "" ? "~" : x.Value));
+        return await HttpMarshal.GetBytes($"https://site.example/api/{apiEndpointPath}{(requestQueryParameters.Count > 0 ? "?" + requestQueryParameters.ToString() : "")}", new()
+        {
+            {"AuthAccountUuid", authInfo.AccountUuid},
+            {"AuthAccountPassword", authInfo.AccountPassword}
+        }, -1L);
+    }
+
+    internal static async Task<T?> GetJson<T>(PlayerAuthenticationInfo authInfo, string apiEndpointPath, Dictionary<string,string>? requestParameters = null)
+    {
+        NameValueCollection requestQueryParameters = HttpUtility.ParseQueryString(string.Empty);
+        requestParameters?.ToList().ForEach(x => requestQueryParameters.Add(x.Key, x.Value == "" ? "~" : x.Value));
+        return await HttpMarshal.GetJson<T>($"https://site.example/api/{apiEndpointPath}{(requestQueryParameters.Count > 0 ? "?" + requestQueryParameters.ToString() : "")}", new()
+        {
+            {"AuthAccountUuid", authInfo.AccountUuid},
+            {"AuthAccountPassword", authInfo.AccountPassword},
+            {"CompressResponse", "true"}
+        });
+    }
+
+    internal static async Task<string> SetString(PlayerAuthenticationInfo authInfo, string apiEndpointPath, string data)
+    {
+        return await HttpMarshal.PostString($"https://site.example/api/{apiEndpointPath}", data, new()
+        {
+            {"AuthAccountUuid", authInfo.AccountUuid},
+            {"AuthAccountPassword", authInfo.AccountPassword}
+        });
+    }
+
+    internal static async Task<string> SetString(PlayerAuthenticationInfo authInfo, string apiEndpointPath, string data, Dictionary<string, string>? queryParams)
+    {
+        string queryString = "";
+        if (queryParams is not null && queryParams.Count > 0)
+        {
+            var parts = new List<string>(queryParams.Count);
+            foreach (var kv in queryParams)
+                parts.Add(Uri.EscapeDataString(kv.Key) + "=" + Uri.EscapeDataString(kv.Value));
+            queryString = "?" + string.Join("&", parts);
+        }
+        return await HttpMarshal.PostString($"https://site.example/api/{apiEndpointPath}{queryString}", data, new()
+        {
+            {"AuthAccountUuid", authInfo.AccountUuid},
+            {"AuthAccountPassword", authInfo.AccountPassword}
+        });
+    }
+
+    internal static async Task Upload(string folder, string source, string id, Action<int>? OnProgressUpdate = null)
+    {
+        const string key = "YOUR_ACCESS_KEY_ID";
+        const string secret = "YOUR_SECRET_ACCESS_KEY";
+        AmazonS3Config s3config = new()
+        {
+            ServiceURL = "https://YOUR_ACCOUNT_ID.r2.cloudflarestorage.com",
+        };
+
+        using AmazonS3Client arena_files = new(key, secret, s3config);
+        using TransferUtility transfer_utility = new(arena_files);
+
+        await using FileStream file_stream = new(source, FileMode.Open, FileAccess.Read);
+        TransferUtilityUploadRequest request = new()
+        {
+            BucketName = "arena-files",
+            Key = folder + "/" + id,
+            InputStream = file_stream,
+            DisablePayloadSigning = true,
+            PartSize = 6291456,  // 6 MB chunks
+        };
+        var lastProgress = 0;
+        request.UploadProgressEvent += (object? s, UploadProgressArgs e) => {
+            if (e.PercentDone != lastProgress)
+            {
+                OnProgressUpdate?.Invoke(e.PercentDone);
+                lastProgress = e.PercentDone;
+            }
+        };
+        await transfer_utility.UploadAsync(request);
+    }
+
+    internal static async Task<string> Delete(PlayerAuthenticationInfo authInfo, string apiEndpointPath, string id = "")
+    {
+        NameValueCollection requestQueryParameters = HttpUtility.ParseQueryString(string.Empty);
+        if (id != "")
+            requestQueryParameters.Add("id", id);
+
+        return await HttpMarshal.Delete($"https://site.example/api/{apiEndpointPath}?{requestQueryParameters.ToString()}", new()
+        {
+            {"AuthAccountUuid", authInfo.AccountUuid},
+            {"AuthAccountPassword", authInfo.AccountPassword}
+        });
+    }
+}

@@ -1,0 +1,135 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using QuabeVio.Shared.Data.Accounts;
+using QuabeVio.Shared.Data.Replays;
+using QuabeVio.Shared.Utils;
+using QuabeVio.SharedUi.Helpers;
+
+namespace QuabeVio.SharedUi.Elements;
+
+public partial class ReplayPlayerLabelRightAligned : UserControl
+{
+    public ReplayPlayerLabelRightAligned()
+    {
+        InitializeComponent();
+    }
+
+    public Action<FrameworkElement, PlayerAccountPublicInfo>? OnShouldShowContextMenu { get; set; }
+
+    public Action<FrameworkElement, PlayerAccountPublicInfo>? OnShouldShowPlayerProfile { get; set; }
+
+    public Action<FrameworkElement, PlayerAccountPublicInfo>? OnShouldStartSpectate { get; set; }
+
+    public PlayerAccountPublicInfo? _player;
+    /// <summary>
+    /// Read when ReplayPlayer is set, so IsLive and HideResult must be set before it to take
+    /// effect.
+    /// </summary>
+    public bool IsLive = false;
+    public bool HideResult = false;
+    public string DeltaUnit { get; set; } = "ELO";
+    public string DeltaTooltip { get; set; } = "";
+    public RatingExplanation? DeltaExplanation { get; set; }
+
+    // Crown + pick chip beside the player.
+    private bool _isHost;
+
+    /// <summary>
+    /// Setting this before ReplayPlayer only stores the flag; the badges are drawn once replay data
+    /// arrives.
+    /// </summary>
+    public bool IsHost
+    {
+        get => _isHost;
+        set
+        {
+            _isHost = value;
+            ApplyBadges();
+        }
+    }
+
+    public PlayerAccountPublicInfo? Player
+    {
+        get => _player;
+        set
+        {
+            _player = value;
+            ClanTagRenderer.SetName(name, value);
+            RemoteImage.SetSource(avatar, AvatarUrl.For(value));
+
+            DonorRenderer.Apply(name, value);
+        }
+    }
+    
+    public ReplayPlayerData? _replayPlayer;
+    public ReplayPlayerData? ReplayPlayer
+    {
+        get => _replayPlayer;
+        set
+        {
+            _replayPlayer = value!;
+
+            RemoteImage.SetSource(armyIcon, value.FactionIconSource);
+            rank.Text = RankHelper.RankChange(value.OldRank, value.NewRank);
+            // A new rank of -1 means there is no rank to show.
+            rank.Visibility = (value.NewRank == -1 || HideResult) ? Visibility.Collapsed : Visibility.Visible;
+            spectate.Visibility = !IsLive ? Visibility.Collapsed : Visibility.Visible;
+            // A zero delta is hidden rather than shown as "0".
+            if (value.EloDelta == 0 || HideResult)
+            {
+                eloDelta.Visibility = Visibility.Collapsed;
+            }
+            else
+            {
+                eloDelta.Text = (value.EloDelta > 0 ? "+" : "") + value.EloDelta.ToString() + " " + DeltaUnit;
+                eloDelta.ToolTip = string.IsNullOrEmpty(DeltaTooltip) ? null : DeltaTooltip;
+                if (DeltaExplanation is not null && !DeltaExplanation.IsEmpty)
+                {
+                    RatingTip.Attach(eloDelta, DeltaExplanation);
+                }
+                eloDelta.Foreground = value.EloDelta > 0 ? new SolidColorBrush(Color.FromRgb(124, 217, 146)) : new SolidColorBrush(Color.FromRgb(255, 140, 140));
+                eloDelta.Visibility = Visibility.Visible;
+            }
+
+            // Runs last, since the chip gaps depend on the rank and delta visibility set above.
+            ApplyBadges();
+        }
+    }
+
+    private void ApplyBadges()
+    {
+        if (_replayPlayer is null)
+        {
+            return;
+        }
+
+        // On this side the chips precede the rating delta and rank; the host chip keeps a gap
+        // only when one of those shows, and the pick chip sits close to a visible host chip.
+        ReplayBadges.Apply(hostChip, hostChipIcon, hostChipText, pickChip, pickChipIcon, pickChipText, _isHost, _replayPlayer.ArmyPick);
+        // Here the delta and rank stand to the right of the chips, so the gaps go on the chips'
+        // right side.
+        var hostGap = ReplayBadges.LeadingGap(eloDelta, rank);
+        // The pick chip precedes the host chip in this layout, so it keeps 6 units from a visible
+        // host chip, else the host chip's gap.
+        var pickGap = hostChip.Visibility == Visibility.Visible ? 6 : hostGap;
+        hostChip.Margin = new Thickness(0, 0, hostGap, 0);
+        pickChip.Margin = new Thickness(0, 0, pickGap, 0);
+    }
+
+    private void OnRightClicked(object sender, MouseButtonEventArgs e)
+    {
+        OnShouldShowContextMenu?.Invoke(this, Player!);
+    }
+
+    private void OnLeftClicked(object sender, MouseButtonEventArgs e)
+    {
+        OnShouldShowPlayerProfile?.Invoke(this, Player!);
+    }
+
+    private void OnSpectateClicked(object sender, RoutedEventArgs e)
+    {
+        OnShouldStartSpectate?.Invoke(this, Player!);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace QuabeVio.SharedUi.Elements;
+
+public partial class SupporterBadge : UserControl
+{
+    /// <summary>
+    /// The look is defined entirely in XAML, with no code-behind logic.
+    /// </summary>
+    public SupporterBadge() => InitializeComponent();
+}
