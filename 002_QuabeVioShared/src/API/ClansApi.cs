@@ -103,7 +103,7 @@ public static class ClansApi
     /// Shared path for mutations: it sends a JSON body to "clans/" + path. The id, when given,
     /// travels as the "id" query parameter, not in the body.
     /// </summary>
-    static async Task<ClanResult> Post(PlayerAuthenticationInfo auth, string path, object form, string id = null)
+    static async Task<ClanResult> Post(PlayerAuthenticationInfo auth, string path, object? form = null, string? id = null)
     {
         try
         {

@@ -1,6 +1,5 @@
 using QuabeVio.Shared.Data.Accounts;
 using QuabeVio.Shared.Data.Donations;
-using QuabeVio.Shared.Data.Friends;
 using QuabeVio.Shared.Utils;
 using Newtonsoft.Json;
 using System.Collections.Generic;

@@ -12,18 +12,18 @@ namespace QuabeVio.Shared.API
         /// The engine goes only through this interface, so each backing store supplies its own
         /// implementation.
         /// </summary>
-        Task<CommentThreadLoad> Load();
+        Task<CommentThreadLoad?> Load();
         /// <summary>
-        /// A null parentId posts at top level. Word carries the server's outcome next to the
+        /// A null parentId posts at top level. Error carries the server's outcome next to the
         /// result.
         /// </summary>
-        Task<(ThreadComment Post, string Word)> Post(string body, string? parentId);
+        Task<(ThreadComment? Posted, string Error)> Post(string body, string? parentId);
         Task<string> Edit(string id, string body);
         Task<string> Delete(string id);
         /// <summary>
-        /// Reactions may be null when the reaction failed. Word then says why.
+        /// Reactions may be null when the reaction failed. Error then says why.
         /// </summary>
-        Task<(List<CommentReaction>? Reactions, string Word)> React(string id, string emoji);
+        Task<(List<CommentReaction>? Reactions, string Error)> React(string id, string emoji);
         Task<List<string>> Reactors(string id, string emoji);
     }
 }

@@ -11,7 +11,7 @@ namespace QuabeVio.Shared.API
         {
             // ThemeId is forced non-null, so callers can compare it without a null check even
             // after a failed read.
-            ActiveSeasonalTheme result = await HttpUtils.GetJson<ActiveSeasonalTheme>(authInfo, "seasonal-themes/active") ?? new ActiveSeasonalTheme();
+            ActiveSeasonalTheme result = await HttpUtils.GetJson<ActiveSeasonalTheme>(authInfo, "seasonal-themes/active");
             result.ThemeId ??= "";
             return result;
         }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace QuabeVio.Shared.Data
+namespace QuabeVio.Shared.Utils
 {
     /// <summary>
     /// Carries the structured context behind an end-of-match rating change,

@@ -19,11 +19,17 @@ namespace QuabeVio.Shared.Utils;
 
 public static class HttpUtils
 {
+    /// <summary>
+    /// The backend every URL here is built on: QUABEVIO_SERVER_URL when set, so a run can point
+    /// the program at another server.
+    /// </summary>
+    public static string ServerUrl = Environment.GetEnvironmentVariable("QUABEVIO_SERVER_URL") ?? "https://site.example";
+
     public static async Task<int> UploadLiveReplay(
         PlayerAuthenticationInfo authInfo, string key, byte[] data)
     {
         return await HttpMarshal.PutBytes(
-            $"https://site.example/{key}",
+            $"{ServerUrl}/{key}",
             data,
             new()
             {
@@ -35,22 +41,35 @@ public static class HttpUtils
     public static async Task<byte[]> DownloadLiveReplay(string key)
     {
         return await HttpMarshal.GetBytes(
-            $"https://site.example/{key}", new(), -1L);
+            $"{ServerUrl}/{key}", new(), -1L);
     }
 
     public static async Task<byte[]> DownloadLiveReplayRange(string key, long startInclusive)
     {
         return await HttpMarshal.GetBytes(
-            $"https://site.example/{key}", new(), startInclusive);
+            $"{ServerUrl}/{key}", new(), startInclusive);
     }
 
     // ---- Authenticated API helpers -----------------------------------------
+
+    // Anonymous reads pass no session (null); they go out as the unauthenticated identity.
+    internal static Task<string> GetString(PlayerAuthenticationInfo? authInfo, string apiEndpointPath, Dictionary<string,string>? requestParameters = null) =>
+        GetString(authInfo ?? PlayerAuthenticationInfo.Unauthenticated, apiEndpointPath, requestParameters);
+
+    internal static Task<T?> GetJson<T>(PlayerAuthenticationInfo? authInfo, string apiEndpointPath, Dictionary<string,string>? requestParameters = null) =>
+        GetJson<T>(authInfo ?? PlayerAuthenticationInfo.Unauthenticated, apiEndpointPath, requestParameters);
+
+    internal static Task<string> SetString(PlayerAuthenticationInfo? authInfo, string apiEndpointPath, string data) =>
+        SetString(authInfo ?? PlayerAuthenticationInfo.Unauthenticated, apiEndpointPath, data);
+
+    internal static Task<string> SetString(PlayerAuthenticationInfo? authInfo, string apiEndpointPath, string data, Dictionary<string, string>? queryParams) =>
+        SetString(authInfo ?? PlayerAuthenticationInfo.Unauthenticated, apiEndpointPath, data, queryParams);
 
     internal static async Task<string> GetString(PlayerAuthenticationInfo authInfo, string apiEndpointPath, Dictionary<string,string>? requestParameters = null)
     {
         NameValueCollection requestQueryParameters = HttpUtility.ParseQueryString(string.Empty);
         requestParameters?.ToList().ForEach(x => requestQueryParameters.Add(x.Key, x.Value == "" ? "~" : x.Value));
-        return await HttpMarshal.GetString($"https://site.example/api/{apiEndpointPath}{(requestQueryParameters.Count > 0 ? "?" + requestQueryParameters.ToString() : "")}", new()
+        return await HttpMarshal.GetString($"{ServerUrl}/api/{apiEndpointPath}{(requestQueryParameters.Count > 0 ? "?" + requestQueryParameters.ToString() : "")}", new()
         {
             {"AuthAccountUuid", authInfo.AccountUuid},
             {"AuthAccountPassword", authInfo.AccountPassword}
@@ -61,7 +80,7 @@ public static class HttpUtils
     {
         NameValueCollection requestQueryParameters = HttpUtility.ParseQueryString(string.Empty);
         requestParameters?.ToList().ForEach(x => requestQueryParameters.Add(x.Key, x.Value == "" ? "~" : x.Value));
-        return await HttpMarshal.GetBytes($"https://site.example/api/{apiEndpointPath}{(requestQueryParameters.Count > 0 ? "?" + requestQueryParameters.ToString() : "")}", new()
+        return await HttpMarshal.GetBytes($"{ServerUrl}/api/{apiEndpointPath}{(requestQueryParameters.Count > 0 ? "?" + requestQueryParameters.ToString() : "")}", new()
         {
             {"AuthAccountUuid", authInfo.AccountUuid},
             {"AuthAccountPassword", authInfo.AccountPassword}
@@ -72,7 +91,7 @@ public static class HttpUtils
     {
         NameValueCollection requestQueryParameters = HttpUtility.ParseQueryString(string.Empty);
         requestParameters?.ToList().ForEach(x => requestQueryParameters.Add(x.Key, x.Value == "" ? "~" : x.Value));
-        return await HttpMarshal.GetJson<T>($"https://site.example/api/{apiEndpointPath}{(requestQueryParameters.Count > 0 ? "?" + requestQueryParameters.ToString() : "")}", new()
+        return await HttpMarshal.GetJson<T>($"{ServerUrl}/api/{apiEndpointPath}{(requestQueryParameters.Count > 0 ? "?" + requestQueryParameters.ToString() : "")}", new()
         {
             {"AuthAccountUuid", authInfo.AccountUuid},
             {"AuthAccountPassword", authInfo.AccountPassword},
@@ -82,7 +101,7 @@ public static class HttpUtils
 
     internal static async Task<string> SetString(PlayerAuthenticationInfo authInfo, string apiEndpointPath, string data)
     {
-        return await HttpMarshal.PostString($"https://site.example/api/{apiEndpointPath}", data, new()
+        return await HttpMarshal.PostString($"{ServerUrl}/api/{apiEndpointPath}", data, new()
         {
             {"AuthAccountUuid", authInfo.AccountUuid},
             {"AuthAccountPassword", authInfo.AccountPassword}
@@ -99,7 +118,7 @@ public static class HttpUtils
                 parts.Add(Uri.EscapeDataString(kv.Key) + "=" + Uri.EscapeDataString(kv.Value));
             queryString = "?" + string.Join("&", parts);
         }
-        return await HttpMarshal.PostString($"https://site.example/api/{apiEndpointPath}{queryString}", data, new()
+        return await HttpMarshal.PostString($"{ServerUrl}/api/{apiEndpointPath}{queryString}", data, new()
         {
             {"AuthAccountUuid", authInfo.AccountUuid},
             {"AuthAccountPassword", authInfo.AccountPassword}
@@ -144,7 +163,7 @@ public static class HttpUtils
         if (id != "")
             requestQueryParameters.Add("id", id);
 
-        return await HttpMarshal.Delete($"https://site.example/api/{apiEndpointPath}?{requestQueryParameters.ToString()}", new()
+        return await HttpMarshal.Delete($"{ServerUrl}/api/{apiEndpointPath}?{requestQueryParameters.ToString()}", new()
         {
             {"AuthAccountUuid", authInfo.AccountUuid},
             {"AuthAccountPassword", authInfo.AccountPassword}

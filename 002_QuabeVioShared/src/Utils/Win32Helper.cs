@@ -17,6 +17,11 @@ internal static class Win32Helper
     /// </summary>
     public const int RmRebootReasonNone = 0;
 
+    /// <summary>
+    /// RmGetList's answer when the process array was too small for every locking process.
+    /// </summary>
+    public const int ERROR_MORE_DATA = 234;
+
     public const int CCH_RM_MAX_APP_NAME = 255;
     public const int CCH_RM_MAX_SVC_NAME = 63;
 

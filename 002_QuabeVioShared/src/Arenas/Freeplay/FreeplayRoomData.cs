@@ -52,7 +52,7 @@ namespace QuabeVio.Shared.Arenas.Freeplay
         /// </summary>
         public long GameStartedAtMs = 0;
         public string ChosenRelayAddress = "";
-        public List<Arenas.RoomTitleRun> NameFormat = new List<Arenas.RoomTitleRun>();
+        public List<RoomTitleRun> NameFormat = new List<RoomTitleRun>();
         public int VoiceCount = 0;
     }
 }

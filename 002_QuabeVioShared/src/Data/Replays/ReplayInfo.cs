@@ -1,4 +1,4 @@
-using QuabeVio.Shared.Data.Account;
+using QuabeVio.Shared.Data.Accounts;
 
 namespace QuabeVio.Shared.Data.Replays;
 

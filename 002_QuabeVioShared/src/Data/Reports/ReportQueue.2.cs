@@ -127,7 +127,7 @@ namespace QuabeVio.Shared.Data.Reports
             for (var a = r.Actions.Count - 1; a >= 0; a--)
             {
                 var act = r.Actions[a];
-                if (ReportActionAuthor.KindOf(act) != ReportActionKind.AdminComment) continue;
+                if (ReportActionAuthor.KindOf(act) != ReportActionKind.Admin) continue;
                 var txt = act.ActionComment ?? "";
                 // The check is case sensitive and only at the start; a tag later in the comment
                 // does not count.
@@ -175,7 +175,7 @@ namespace QuabeVio.Shared.Data.Reports
                 }
 
                 // Any action of another kind between the request and the replies breaks the link.
-                if (actBy != ReportActionKind.AdminComment) return null;
+                if (actBy != ReportActionKind.Admin) return null;
                 // A tagged request with no replies below it is not new information.
                 if (followUps.Count == 0) return null;
 
