@@ -67,7 +67,7 @@ public static class BigArchiveWriter
     {
         byte[] bytes = Build(files);
 
-        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path))!);
 
         // Written under a temporary name first, then moved over the target.
         string staging = path + ".tmp";

@@ -82,7 +82,7 @@ public static class BigArchiveReader
 
             uint fileLength = BinaryUtils.ReadUInt32_BigEndian(reader);
 
-            string fileName = BinaryUtils.ReadNullTerminatedString(reader).ToLower();
+            string fileName = BinaryUtils.ReadNullTerminatedString(reader).ToLowerInvariant();
 
             // Names are lower-cased, so entries differing only in case collapse, and the first
             // entry is kept.

@@ -44,10 +44,15 @@ public static class CsfConverter
 
                 for (int j = 0; j < numStrings; j++)
                 {
-                    BinaryUtils.ReadFixedLengthString(_bin, 4);
+                    string tag = BinaryUtils.ReadFixedLengthString(_bin, 4);
 
                     uint valueLen = _bin.ReadUInt32();
                     string val = BinaryUtils.ReadFixedLengthStringUnicode(_bin, (int)valueLen);
+                    // A "WRTS" string carries an extra length-prefixed block after its value.
+                    if (tag[0] == 'W')
+                    {
+                        _bin.ReadBytes(_bin.ReadInt32());
+                    }
 
                     // Only the first string of the first label with a given name is kept.
                     if (!networkStrFile.ContainsKey(labelName))
