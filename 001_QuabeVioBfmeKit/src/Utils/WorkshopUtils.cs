@@ -3,7 +3,7 @@ using QuabeVio.BfmeKit.Data;
 
 namespace QuabeVio.BfmeKit.Utils;
 
-internal class WorkshopUtils
+public class WorkshopUtils
 {
     /// <summary>
     /// Reads the engine's currently-active mod folder from the game install's mod.txt.

@@ -236,7 +236,7 @@ namespace QuabeVio.WorkshopKit.Logic
             Update(s =>
             {
                 var preset = s.Presets.TryGetValue(keySetId, out var list)
-                    ? list.FirstOrDefault(x => x.Name == name) : null;
+                    ? list.FirstOrDefault(x => x.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase)) : null;
                 if (preset == null)
                     return;
                 // A preset saved with no keys restores the arena by removing the set, matching the
@@ -259,13 +259,13 @@ namespace QuabeVio.WorkshopKit.Logic
             {
                 if (newName.Length == 0 || !s.Presets.TryGetValue(keySetId, out var list))
                     return;
-                var preset = list.FirstOrDefault(x => x.Name == name);
+                var preset = list.FirstOrDefault(x => x.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase));
                 // Refuses a new name another preset already uses, ignoring case; renaming a preset
                 // to a case variant of itself is allowed.
                 if (preset == null || list.Any(x => x != preset && x.Name.Equals(newName, StringComparison.CurrentCultureIgnoreCase)))
                     return;
                 preset.Name = newName;
-                if (s.ActivePreset.TryGetValue(keySetId, out var active) && active == name)
+                if (s.ActivePreset.TryGetValue(keySetId, out var active) && active.Equals(name, StringComparison.CurrentCultureIgnoreCase))
                     s.ActivePreset[keySetId] = newName;
                 ok = true;
             });
@@ -278,12 +278,12 @@ namespace QuabeVio.WorkshopKit.Logic
             {
                 if (s.Presets.TryGetValue(keySetId, out var list))
                 {
-                    list.RemoveAll(x => x.Name == name);
+                    list.RemoveAll(x => x.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase));
                     if (list.Count == 0)
                         s.Presets.Remove(keySetId);
                 }
 
-                if (s.ActivePreset.TryGetValue(keySetId, out var active) && active == name)
+                if (s.ActivePreset.TryGetValue(keySetId, out var active) && active.Equals(name, StringComparison.CurrentCultureIgnoreCase))
                     s.ActivePreset.Remove(keySetId); // nothing loaded; the keys themselves stay exactly as they are
             });
         }
@@ -303,7 +303,7 @@ namespace QuabeVio.WorkshopKit.Logic
         {
             // Trailing separators are trimmed so path combinations and Directory.Exists see one
             // form. No folder path or a missing folder means there is nothing to apply to.
-            var gameDirectory = BfmeRegistryManager.GetKeyValue(entry.Game, BfmeRegistryKey.FolderPath).TrimEnd('\\', '/');
+            var gameDirectory = BfmeRegistryManager.GetKeyValue(entry.Game, BfmeRegistryKey.InstallPath).TrimEnd('\\', '/');
             if (gameDirectory.Length == 0 || !Directory.Exists(gameDirectory))
                 return null;
             var folders = new GameFolders { GameDirectory = gameDirectory };
@@ -311,14 +311,14 @@ namespace QuabeVio.WorkshopKit.Logic
             // disk.
             if (entry.Game == (int)BfmeGame.BfmeTwo)
             {
-                var companion = BfmeRegistryManager.GetKeyValue((int)BfmeGame.Bfme, BfmeRegistryKey.FolderPath).TrimEnd('\\', '/');
+                var companion = BfmeRegistryManager.GetKeyValue((int)BfmeGame.Bfme, BfmeRegistryKey.InstallPath).TrimEnd('\\', '/');
                 if (companion.Length > 0 && Directory.Exists(companion))
                     folders.CompanionDirectory = companion;
             }
 
             if (entry.Type == (int)BfmeWorkshopType.Mod)
             {
-                var active = BfmeWorkshopManager.GetActiveModPath(entry.Game).Trim();
+                var active = BfmeKit.Utils.WorkshopUtils.GetActiveModPath(entry.Game).Trim();
                 // A mod prefers the launcher's active mod path and falls back to the entry's own
                 // folder when that is empty or gone.
                 folders.ModDirectory = active.Length > 0 && Directory.Exists(active) ? active : ModDirectory(entry, gameDirectory);
