@@ -127,12 +127,17 @@ public static class HttpUtils
 
     internal static async Task Upload(string folder, string source, string id, Action<int>? OnProgressUpdate = null)
     {
-        const string key = "YOUR_ACCESS_KEY_ID";
-        const string secret = "YOUR_SECRET_ACCESS_KEY";
+        // The storage and its keys are settings, so a run can point uploads at another storage.
+        string key = Environment.GetEnvironmentVariable("QUABEVIO_STORAGE_KEY") ?? "YOUR_ACCESS_KEY_ID";
+        string secret = Environment.GetEnvironmentVariable("QUABEVIO_STORAGE_SECRET") ?? "YOUR_SECRET_ACCESS_KEY";
         AmazonS3Config s3config = new()
         {
-            ServiceURL = "https://YOUR_ACCOUNT_ID.r2.cloudflarestorage.com",
+            ServiceURL = Environment.GetEnvironmentVariable("QUABEVIO_STORAGE_URL") ?? "https://YOUR_ACCOUNT_ID.r2.cloudflarestorage.com",
         };
+        // The SDK refuses unsigned payloads over plain http under its default signing, so a
+        // storage reached over http is signed the older way.
+        if (s3config.ServiceURL.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
+            s3config.SignatureVersion = "2";
 
         using AmazonS3Client arena_files = new(key, secret, s3config);
         using TransferUtility transfer_utility = new(arena_files);
