@@ -283,7 +283,7 @@ namespace QuabeVio.SharedUi.Elements
                 // Thick style draws a 4px accent-coloured line at the bottom of a 50px indicator
                 // with the glow shown; other styles fill the indicator white at the control's
                 // height, or 30 when Height is unset.
-                if (value == TabStyle.Thick)
+                if (value == TabStyle.Glow)
                 {
                     indicator_glow.Visibility = Visibility.Visible;
                     indicator_line.VerticalAlignment = VerticalAlignment.Bottom;
@@ -291,7 +291,8 @@ namespace QuabeVio.SharedUi.Elements
                     indicator.Height = 50;
                     // Binding to the application resources keeps the line in step if "accentColor"
                     // is replaced at runtime.
-                    indicator_line.SetBinding(SolidColorBrush.ColorProperty, new Binding("accentColor")
+                    indicator_line.Fill = new SolidColorBrush();
+                    BindingOperations.SetBinding(indicator_line.Fill, SolidColorBrush.ColorProperty, new Binding("[accentColor]")
                     {
                         Source = Application.Current.Resources
                     });

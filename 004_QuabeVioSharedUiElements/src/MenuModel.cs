@@ -11,6 +11,4 @@ namespace QuabeVio.SharedUi.Elements
     public enum TabStyle { Glow, Rectangle }
 
     public enum VTabEntryKind { Tab, Header, Divider }
-
-    public enum MedalTrack { Tournament, QuickmatchSeason, ClanWar }
 }

@@ -25,19 +25,19 @@ public partial class MiniPlayerLabel
         {
             _player = value;
 
-            ClanTagRenderer.SetName(username, value);
-            RemoteImage.SetSource(avatar, AvatarUrl.For(value));
+            ClanTagRenderer.SetName(username, value.Value);
+            RemoteImage.SetSource(avatar, AvatarUrl.For(value.Value));
 
-            DonorRenderer.Apply(username, value);
-            DonorRenderer.ApplyGlow(name, value);
+            DonorRenderer.Apply(username, value.Value);
+            DonorRenderer.ApplyGlow(name, value.Value);
 
             // Clearing the strip also removes any live marker, so the reference is reset. Callers
             // must set IsBroadcasting again after changing Player.
             badgeStack.Children.Clear();
             _liveBroadcastBadge = null;
 
-            var donorBadge = DonorRenderer.MakeBadge(value);
-            BadgeStrip.PopulateFor(badgeStack, value, 16, donorBadge, adminBadgeStack);
+            var donorBadge = DonorRenderer.MakeBadge(value.Value);
+            BadgeStrip.PopulateFor(badgeStack, value.Value, 16, donorBadge, adminBadgeStack);
         }
     }
 

@@ -22,16 +22,16 @@ public partial class PlayerLabel : UserControl
             // The value is dereferenced right away, so assigning null throws despite the nullable
             // type.
             _player = value;
-            ClanTagRenderer.SetName(name, value);
-            RemoteImage.SetSource(avatar, AvatarUrl.For(value));
-            rank.Text = RankHelper.Rankify(value.RelevantRank);
+            ClanTagRenderer.SetName(name, value.Value);
+            RemoteImage.SetSource(avatar, AvatarUrl.For(value.Value));
+            rank.Text = RankHelper.Rankify(value.Value.RelevantRank);
             // A rank of -1 hides the rank text.
-            rank.Visibility = value.RelevantRank == -1 ? Visibility.Collapsed : Visibility.Visible;
-            DonorRenderer.Apply(name, value);
+            rank.Visibility = value.Value.RelevantRank == -1 ? Visibility.Collapsed : Visibility.Visible;
+            DonorRenderer.Apply(name, value.Value);
             // Cleared before repopulating so reassigning the player does not stack up badges.
             badgeStack.Children.Clear();
-            var donorBadge = DonorRenderer.MakeBadge(value);
-            BadgeStrip.PopulateFor(badgeStack, value, 16, donorBadge, adminBadgeStack);
+            var donorBadge = DonorRenderer.MakeBadge(value.Value);
+            BadgeStrip.PopulateFor(badgeStack, value.Value, 16, donorBadge, adminBadgeStack);
         }
     }
 

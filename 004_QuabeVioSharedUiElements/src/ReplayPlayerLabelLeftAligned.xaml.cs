@@ -60,10 +60,10 @@ public partial class ReplayPlayerLabelLeftAligned : UserControl
         set
         {
             _player = value;
-            ClanTagRenderer.SetName(name, value);
-            RemoteImage.SetSource(avatar, AvatarUrl.For(value));
+            ClanTagRenderer.SetName(name, value.Value);
+            RemoteImage.SetSource(avatar, AvatarUrl.For(value.Value));
 
-            DonorRenderer.Apply(name, value);
+            DonorRenderer.Apply(name, value.Value);
         }
     }
 
@@ -76,19 +76,19 @@ public partial class ReplayPlayerLabelLeftAligned : UserControl
         {
             _replayPlayer = value!;
 
-            RemoteImage.SetSource(armyIcon, value.FactionIconSource);
-            rank.Text = RankHelper.RankChange(value.OldRank, value.NewRank);
+            RemoteImage.SetSource(armyIcon, value.Value.FactionIconSource);
+            rank.Text = RankHelper.RankChange(value.Value.OldRank, value.Value.NewRank);
             // A new rank of -1 means there is no rank to show.
-            rank.Visibility = value.NewRank == -1 || HideResult ? Visibility.Collapsed : Visibility.Visible;
+            rank.Visibility = value.Value.NewRank == -1 || HideResult ? Visibility.Collapsed : Visibility.Visible;
             spectate.Visibility = !IsLive ? Visibility.Collapsed : Visibility.Visible;
             // A zero delta is hidden rather than shown as "0".
-            if (value.EloDelta == 0 || HideResult)
+            if (value.Value.EloDelta == 0 || HideResult)
             {
                 eloDelta.Visibility = Visibility.Collapsed;
             }
             else
             {
-                eloDelta.Text = (value.EloDelta > 0 ? "+" : "") + value.EloDelta.ToString() + " " + DeltaUnit;
+                eloDelta.Text = (value.Value.EloDelta > 0 ? "+" : "") + value.Value.EloDelta.ToString() + " " + DeltaUnit;
                 eloDelta.ToolTip = string.IsNullOrEmpty(DeltaTooltip) ? null : DeltaTooltip;
                 // An empty explanation attaches nothing, leaving the plain tooltip set above.
                 if (DeltaExplanation is not null && !DeltaExplanation.IsEmpty)
@@ -96,7 +96,7 @@ public partial class ReplayPlayerLabelLeftAligned : UserControl
                     RatingTip.Attach(eloDelta, DeltaExplanation);
                 }
                 // A new brush per assignment; green for a gain, red for a loss.
-                eloDelta.Foreground = value.EloDelta > 0 ? new SolidColorBrush(Color.FromRgb(124, 217, 146)) : new SolidColorBrush(Color.FromRgb(255, 140, 140));
+                eloDelta.Foreground = value.Value.EloDelta > 0 ? new SolidColorBrush(Color.FromRgb(124, 217, 146)) : new SolidColorBrush(Color.FromRgb(255, 140, 140));
                 eloDelta.Visibility = Visibility.Visible;
             }
 
@@ -114,7 +114,7 @@ public partial class ReplayPlayerLabelLeftAligned : UserControl
 
         // On this side the chips follow the rank and rating delta; the host chip keeps a gap
         // only when one of those shows, and the pick chip sits close to a visible host chip.
-        ReplayBadges.Apply(hostChip, hostChipIcon, hostChipText, pickChip, pickChipIcon, pickChipText, _isHost, _replayPlayer.ArmyPick);
+        ReplayBadges.Apply(hostChip, hostChipIcon, hostChipText, pickChip, pickChipIcon, pickChipText, _isHost, _replayPlayer.Value.ArmyPick);
         // Rank and delta stand to the left of the chips, so their visibility decides the host
         // chip's left gap.
         var hostGap = ReplayBadges.LeadingGap(rank, eloDelta);
@@ -127,16 +127,16 @@ public partial class ReplayPlayerLabelLeftAligned : UserControl
 
     private void OnRightClicked(object sender, MouseButtonEventArgs e)
     {
-        OnShouldShowContextMenu?.Invoke(this, Player!);
+        OnShouldShowContextMenu?.Invoke(this, Player!.Value);
     }
 
     private void OnLeftClicked(object sender, MouseButtonEventArgs e)
     {
-        OnShouldShowPlayerProfile?.Invoke(this, Player!);
+        OnShouldShowPlayerProfile?.Invoke(this, Player!.Value);
     }
 
     private void OnSpectateClicked(object sender, RoutedEventArgs e)
     {
-        OnShouldStartSpectate?.Invoke(this, Player!);
+        OnShouldStartSpectate?.Invoke(this, Player!.Value);
     }
 }

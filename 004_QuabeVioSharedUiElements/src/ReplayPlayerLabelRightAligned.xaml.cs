@@ -56,10 +56,10 @@ public partial class ReplayPlayerLabelRightAligned : UserControl
         set
         {
             _player = value;
-            ClanTagRenderer.SetName(name, value);
-            RemoteImage.SetSource(avatar, AvatarUrl.For(value));
+            ClanTagRenderer.SetName(name, value.Value);
+            RemoteImage.SetSource(avatar, AvatarUrl.For(value.Value));
 
-            DonorRenderer.Apply(name, value);
+            DonorRenderer.Apply(name, value.Value);
         }
     }
     
@@ -71,25 +71,25 @@ public partial class ReplayPlayerLabelRightAligned : UserControl
         {
             _replayPlayer = value!;
 
-            RemoteImage.SetSource(armyIcon, value.FactionIconSource);
-            rank.Text = RankHelper.RankChange(value.OldRank, value.NewRank);
+            RemoteImage.SetSource(armyIcon, value.Value.FactionIconSource);
+            rank.Text = RankHelper.RankChange(value.Value.OldRank, value.Value.NewRank);
             // A new rank of -1 means there is no rank to show.
-            rank.Visibility = (value.NewRank == -1 || HideResult) ? Visibility.Collapsed : Visibility.Visible;
+            rank.Visibility = (value.Value.NewRank == -1 || HideResult) ? Visibility.Collapsed : Visibility.Visible;
             spectate.Visibility = !IsLive ? Visibility.Collapsed : Visibility.Visible;
             // A zero delta is hidden rather than shown as "0".
-            if (value.EloDelta == 0 || HideResult)
+            if (value.Value.EloDelta == 0 || HideResult)
             {
                 eloDelta.Visibility = Visibility.Collapsed;
             }
             else
             {
-                eloDelta.Text = (value.EloDelta > 0 ? "+" : "") + value.EloDelta.ToString() + " " + DeltaUnit;
+                eloDelta.Text = (value.Value.EloDelta > 0 ? "+" : "") + value.Value.EloDelta.ToString() + " " + DeltaUnit;
                 eloDelta.ToolTip = string.IsNullOrEmpty(DeltaTooltip) ? null : DeltaTooltip;
                 if (DeltaExplanation is not null && !DeltaExplanation.IsEmpty)
                 {
                     RatingTip.Attach(eloDelta, DeltaExplanation);
                 }
-                eloDelta.Foreground = value.EloDelta > 0 ? new SolidColorBrush(Color.FromRgb(124, 217, 146)) : new SolidColorBrush(Color.FromRgb(255, 140, 140));
+                eloDelta.Foreground = value.Value.EloDelta > 0 ? new SolidColorBrush(Color.FromRgb(124, 217, 146)) : new SolidColorBrush(Color.FromRgb(255, 140, 140));
                 eloDelta.Visibility = Visibility.Visible;
             }
 
@@ -107,7 +107,7 @@ public partial class ReplayPlayerLabelRightAligned : UserControl
 
         // On this side the chips precede the rating delta and rank; the host chip keeps a gap
         // only when one of those shows, and the pick chip sits close to a visible host chip.
-        ReplayBadges.Apply(hostChip, hostChipIcon, hostChipText, pickChip, pickChipIcon, pickChipText, _isHost, _replayPlayer.ArmyPick);
+        ReplayBadges.Apply(hostChip, hostChipIcon, hostChipText, pickChip, pickChipIcon, pickChipText, _isHost, _replayPlayer.Value.ArmyPick);
         // Here the delta and rank stand to the right of the chips, so the gaps go on the chips'
         // right side.
         var hostGap = ReplayBadges.LeadingGap(eloDelta, rank);
@@ -120,16 +120,16 @@ public partial class ReplayPlayerLabelRightAligned : UserControl
 
     private void OnRightClicked(object sender, MouseButtonEventArgs e)
     {
-        OnShouldShowContextMenu?.Invoke(this, Player!);
+        OnShouldShowContextMenu?.Invoke(this, Player!.Value);
     }
 
     private void OnLeftClicked(object sender, MouseButtonEventArgs e)
     {
-        OnShouldShowPlayerProfile?.Invoke(this, Player!);
+        OnShouldShowPlayerProfile?.Invoke(this, Player!.Value);
     }
 
     private void OnSpectateClicked(object sender, RoutedEventArgs e)
     {
-        OnShouldStartSpectate?.Invoke(this, Player!);
+        OnShouldStartSpectate?.Invoke(this, Player!.Value);
     }
 }

@@ -22,7 +22,7 @@ public partial class RoundPlayerLabel : UserControl
         set
         {
             _player = value;
-            RemoteImage.SetSource(avatar, AvatarUrl.For(value));
+            RemoteImage.SetSource(avatar, AvatarUrl.For(value.Value));
         }
     }
 
@@ -50,7 +50,7 @@ public partial class RoundPlayerLabel : UserControl
     private void OnMouseEnter(object sender, MouseEventArgs e)
     {
         // Assumes Player is set before the pointer can reach the avatar.
-        MenuVisualizer.ShowMenu(Player!.DisplayName, avatar, MenuSide.Top, MenuVisualizer.StandardBrush, 4);
+        MenuVisualizer.ShowMenu(Player!.Value.DisplayName, avatar, MenuSide.Top, MenuVisualizer.StandardBrush, 4);
     }
 
     private void OnMouseLeave(object sender, MouseEventArgs e)

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using QuabeVio.Shared.Data.Accounts;
 using QuabeVio.Shared.Utils;
-using QuabeVio.Shared.Utils.Chat;
 using QuabeVio.SharedUi.Helpers;
 using System.Windows.Documents;
 
@@ -43,7 +42,7 @@ public partial class ChatMessageHeader : UserControl
             var donorBadgeInstance = DonorRenderer.MakeBadge(value);
             // Admin badges go into a separate stack left of the name; only badgeStack is cleared
             // above, so assigning the sender twice may leave earlier entries in adminBadgeStack.
-            BadgeStrip.PopulateFor(badgeStack, value, iconSize: 16, donorBadgeInstance, adminBadgeStack);
+            BadgeStrip.PopulateFor(badgeStack, value, size: 16, donorBadgeInstance, adminBadgeStack);
 
             ApplyServerMessageStyle();
         }
@@ -59,7 +58,7 @@ public partial class ChatMessageHeader : UserControl
     {
         // Only the sender whose Uuid is "server" in any letter case is restyled; every other
         // sender returns here, so their name and message keep whatever styling was set before.
-        if (_senderPlayer?.Uuid == null || _senderPlayer.Uuid.ToLower() != "server")
+        if (_senderPlayer.Uuid == null || _senderPlayer.Uuid.ToLower() != "server")
             return;
 
         // The marker is compared ordinally as one code point; a null Text is treated as empty,
@@ -126,7 +125,7 @@ public partial class ChatMessageHeader : UserControl
         {
             _rawMessage = value;
             // :emote: tokens inside the text get rendered by the emote renderer.
-            EmoteRenderer.RenderInto(message, value, _senderPlayer?.Uuid);
+            EmoteRenderer.RenderInto(message, value, _senderPlayer.Uuid);
             ApplyServerMessageStyle();
         }
 

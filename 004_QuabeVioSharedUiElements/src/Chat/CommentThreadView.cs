@@ -220,7 +220,7 @@ public class CommentThreadView : UserControl
                 // The id is copied into a local so the click handler expands this root, not the
                 // last one in the loop.
                 var pid = root.Id;
-                group.Children.Add(Link(Loc.T("thread.showReplies", replies.Count - 2),
+                group.Children.Add(Link(Loc.T("thread.showReplies", new { n = replies.Count - 2 }),
                     () => { _expanded.Add(pid); Render(); }, true, new Thickness(0, 0, 0, 10)));
             }
             foreach (var reply in visible)
@@ -459,7 +459,7 @@ public class CommentThreadView : UserControl
                 var names = await _source.Reactors(c.Id, r.Emoji);
                 if (names.Count > 0)
                     chrome.ToolTip = string.Join(", ", names)
-                                     + (r.Count > names.Count ? " " + Loc.T("thread.andMore", r.Count - names.Count) : "");
+                                     + (r.Count > names.Count ? " " + Loc.T("thread.andMore", new { n = r.Count - names.Count }) : "");
             }
             catch { }
         };
@@ -700,7 +700,7 @@ public class CommentThreadView : UserControl
         // Line breaks are flattened and the text is cut at 70 characters plus "...". The emote
         // markup is then turned into plain text for the chip.
         if (snippet.Length > 70) snippet = snippet.Substring(0, 70) + "...";
-        _replyChipText!.Text = Loc.T("thread.replyingTo", c.AuthorName) + ": " + EmoteRenderer.ToPlainText(snippet);
+        _replyChipText!.Text = Loc.T("thread.replyingTo", new { name = c.AuthorName }) + ": " + EmoteRenderer.ToPlainText(snippet);
         _replyChip!.Visibility = Visibility.Visible;
         _input!.Focus();
     }
@@ -834,7 +834,7 @@ public class CommentThreadView : UserControl
         // 50 s shows 59). Earlier today shows a clock time, this year shows day, month and time,
         // and older messages show the full date.
         if (span.TotalMinutes < 1) return Loc.T("thread.justNow");
-        if (span.TotalMinutes < 60) return Loc.T("thread.minutesAgo", (int)span.TotalMinutes);
+        if (span.TotalMinutes < 60) return Loc.T("thread.minutesAgo", new { n = (int)span.TotalMinutes });
         if (t.Date == DateTime.Today) return t.ToString("HH:mm");
         if (t.Year == DateTime.Now.Year) return t.ToString("d MMM, HH:mm");
         return t.ToString("d MMM yyyy");
