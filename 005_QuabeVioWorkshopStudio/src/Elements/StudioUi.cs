@@ -206,10 +206,10 @@ public static class StudioUi
         if (ms <= 0) return Loc.T("ws.lib.never");
         var span = DateTime.UtcNow - DateTimeOffset.FromUnixTimeMilliseconds(ms).UtcDateTime;
         if (span.TotalHours < 1) return Loc.T("ws.lib.justNow");
-        if (span.TotalDays < 1) return Loc.T("ws.lib.hoursAgo", (int)span.TotalHours);
-        if (span.TotalDays < 45) return Loc.T("ws.lib.daysAgo", (int)span.TotalDays);
-        if (span.TotalDays < 365) return Loc.T("ws.lib.monthsAgo", (int)(span.TotalDays / 30));
-        return Loc.T("ws.lib.yearsAgo", (int)(span.TotalDays / 365));
+        if (span.TotalDays < 1) return Loc.T("ws.lib.hoursAgo", new { n = (int)span.TotalHours });
+        if (span.TotalDays < 45) return Loc.T("ws.lib.daysAgo", new { n = (int)span.TotalDays });
+        if (span.TotalDays < 365) return Loc.T("ws.lib.monthsAgo", new { n = (int)(span.TotalDays / 30) });
+        return Loc.T("ws.lib.yearsAgo", new { n = (int)(span.TotalDays / 365) });
     }
 
     /// <summary>

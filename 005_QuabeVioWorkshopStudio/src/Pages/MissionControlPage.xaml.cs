@@ -1,6 +1,5 @@
 using QuabeVio.SharedUi.Elements;
 using QuabeVio.SharedUi.Elements.BuiltInPopups;
-using QuabeVio.Shared.Models;
 using QuabeVio.Shared.Localization;
 using QuabeVio.Shared.Utils;
 using QuabeVio.WorkshopStudio.Logic;

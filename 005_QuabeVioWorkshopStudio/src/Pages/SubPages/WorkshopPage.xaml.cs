@@ -931,7 +931,7 @@ public partial class WorkshopPage : UserControl
             async void (resp) => await RefreshAll(p.Guid));
     }
 
-    private static async Task ViewVersion(BfmeWorkshopEntryPreview p, string version)
+    internal static async Task ViewVersion(BfmeWorkshopEntryPreview p, string version)
     {
         var loading = new LoadingPopup();
         PopupVisualizer.ShowPopup(loading);
