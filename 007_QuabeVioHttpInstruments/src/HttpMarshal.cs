@@ -13,9 +13,10 @@ namespace QuabeVio.HttpInstruments
     /// <summary>
     /// The program's one road to its backend: every call of HttpUtils and both updaters goes
     /// through here. Each entry of <c>headers</c> is sent as a request header. A reply that the
-    /// server refused (a status other than 2xx) comes back as "" for text and as default for JSON,
-    /// because the callers read those as "network"; a connection that fails throws, and the
-    /// callers catch it.
+    /// server refused (a status other than 2xx) comes back as "" for text and as default for JSON.
+    /// A connection that fails gives null for text (the callers read it as "network" or
+    /// "post_failed"), default for JSON and an empty array for bytes; only the updaters' GetFile
+    /// and PutBytes throw.
     /// </summary>
     public static class HttpMarshal
     {
@@ -26,11 +27,8 @@ namespace QuabeVio.HttpInstruments
             AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate
         });
 
-        public static async Task<string> GetString(string url, Dictionary<string, string> headers)
-        {
-            using var response = await Send(HttpMethod.Get, url, headers, null);
-            return response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : "";
-        }
+        public static Task<string?> GetString(string url, Dictionary<string, string> headers)
+            => Text(HttpMethod.Get, url, headers, null);
 
         /// <summary>
         /// The whole body when <paramref name="start"/> is -1, otherwise the bytes from that offset
@@ -41,8 +39,15 @@ namespace QuabeVio.HttpInstruments
             using var request = Request(HttpMethod.Get, url, headers);
             if (start >= 0)
                 request.Headers.Range = new RangeHeaderValue(start, null);
-            using var response = await Client.SendAsync(request);
-            return response.IsSuccessStatusCode ? await response.Content.ReadAsByteArrayAsync() : [];
+            try
+            {
+                using var response = await Client.SendAsync(request);
+                return response.IsSuccessStatusCode ? await response.Content.ReadAsByteArrayAsync() : [];
+            }
+            catch (Exception e) when (Dropped(e))
+            {
+                return [];
+            }
         }
 
         /// <summary>
@@ -64,11 +69,8 @@ namespace QuabeVio.HttpInstruments
             }
         }
 
-        public static async Task<string> PostString(string url, string body, Dictionary<string, string> headers)
-        {
-            using var response = await Send(HttpMethod.Post, url, headers, new StringContent(body ?? "", Encoding.UTF8));
-            return response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : "";
-        }
+        public static Task<string?> PostString(string url, string body, Dictionary<string, string> headers)
+            => Text(HttpMethod.Post, url, headers, new StringContent(body ?? "", Encoding.UTF8));
 
         /// <summary>Returns the HTTP status code of the reply.</summary>
         public static async Task<int> PutBytes(string url, byte[] body, Dictionary<string, string> headers)
@@ -77,11 +79,8 @@ namespace QuabeVio.HttpInstruments
             return (int)response.StatusCode;
         }
 
-        public static async Task<string> Delete(string url, Dictionary<string, string> headers)
-        {
-            using var response = await Send(HttpMethod.Delete, url, headers, null);
-            return response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : "";
-        }
+        public static Task<string?> Delete(string url, Dictionary<string, string> headers)
+            => Text(HttpMethod.Delete, url, headers, null);
 
         /// <summary>
         /// Streams the body to <paramref name="localPath"/>, reporting whole percents as they change
@@ -112,6 +111,22 @@ namespace QuabeVio.HttpInstruments
                 }
             }
         }
+
+        private static async Task<string?> Text(HttpMethod method, string url, Dictionary<string, string> headers, HttpContent? content)
+        {
+            try
+            {
+                using var response = await Send(method, url, headers, content);
+                return response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : "";
+            }
+            catch (Exception e) when (Dropped(e))
+            {
+                return null;
+            }
+        }
+
+        // A refused or dropped connection, or one that timed out.
+        private static bool Dropped(Exception e) => e is HttpRequestException or TaskCanceledException;
 
         private static Task<HttpResponseMessage> Send(HttpMethod method, string url, Dictionary<string, string> headers, HttpContent? content)
         {

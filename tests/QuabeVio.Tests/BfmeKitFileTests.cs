@@ -84,9 +84,9 @@ public class BfmeKitFileTests
     [Fact]
     public void DiffsTwoPatchSnapshots()
     {
-        var diff = PatchDiffer.Compute(Snapshot("1", 200, "soldier", "archer"), Snapshot("2", 150, "soldier", "knight"));
+        var diff = PatchDiffer.Compute(Snapshot("1", 200, "soldier", "archer"), Snapshot("2", 150, "SOLDIER", "knight"));
         Assert.Equal(("g", "1", "2"), (diff.EntryGuid, diff.FromVersion, diff.ToVersion));
-        Assert.Equal(["archer:removed", "knight:added", "soldier:changed"], diff.Objects.Select(o => o.Id + ":" + o.Change));
+        Assert.Equal(["archer:removed", "knight:added", "SOLDIER:changed"], diff.Objects.Select(o => o.Id + ":" + o.Change));
         var change = Assert.Single(diff.Objects[2].Stats);
         Assert.Equal(("Health", "200", "150", -1), (change.Label, change.Old, change.New, change.Direction));
         Assert.Equal(5, PatchDiffer.KindOrder("spell"));

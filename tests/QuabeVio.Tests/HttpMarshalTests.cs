@@ -51,6 +51,17 @@ public class HttpMarshalTests : IDisposable
     }
 
     [Fact]
+    public async Task AFailedConnectionGivesNoReplyInsteadOfThrowing()
+    {
+        string closed = StandIns.ClosedUrl();
+        Assert.Null(await HttpMarshal.GetString(closed + "/api/notes", Auth));
+        Assert.Null(await HttpMarshal.PostString(closed + "/api/notes", "x", Auth));
+        Assert.Null(await HttpMarshal.Delete(closed + "/api/notes", Auth));
+        Assert.Null(await HttpMarshal.GetJson<List<Row>>(closed + "/api/rows", Auth));
+        Assert.Empty(await HttpMarshal.GetBytes(closed + "/live/r1", new(), -1));
+    }
+
+    [Fact]
     public async Task PutBytesThenGetBytesWholeAndFromAnOffset()
     {
         var data = Encoding.ASCII.GetBytes("0123456789");

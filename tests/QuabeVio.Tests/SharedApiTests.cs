@@ -253,6 +253,10 @@ public class SharedApiTests
         Assert.Equal("{\"guid\":\"g1\",\"newOwner\":\"u2\",\"keepAsCoOwner\":\"true\",\"note\":\"\"}", _server.Last("/api/workshop/transferto").Body);
         _server.SetReply("POST", "/api/workshop/coowneradd", "");
         Assert.Equal("network", await WorkshopOwnershipApi.AddCoOwner(Me, "g1", "u3"));
+        // A connection that fails reads as "network" too, rather than ending the studio.
+        HttpUtils.ServerUrl = StandIns.ClosedUrl();
+        try { Assert.Equal("network", await WorkshopOwnershipApi.RemoveCoOwner(Me, "g1", "u3")); }
+        finally { HttpUtils.ServerUrl = _server.Url; }
         _server.SetReply("GET", "/api/workshop-approvals/mine", "{}");
         Assert.NotNull(await WorkshopApprovalApi.Mine(Me));
     }

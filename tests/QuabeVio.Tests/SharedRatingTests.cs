@@ -30,6 +30,16 @@ public class SharedRatingTests
     }
 
     [Fact]
+    public void QuickmatchExplanationLeavesObserversOutOfTheSides()
+    {
+        var me = new ReplayPlayerData("a", 0, 1, true, eloDelta: 12) { RatingBefore = 1000, TeamRating = 1000, OpponentRating = 1200, RandomWinBonusPct = 20 };
+        var replay = new ReplayInfo { Players = [me, new ReplayPlayerData("b", 0, 2, false), new ReplayPlayerData("c", 0, 3, false, isObserver: true)] };
+        var e = RatingExplain.Quickmatch(replay, me, (k, a) => Loc.T(k, a));
+        Assert.Equal(["Rating before: 1000", "Opponent rating: 1200", "Your side was the underdog.",
+            "Random army: the win gets a 20% bonus", "Won: +12", "Rating after: 1012"], e.Lines);
+    }
+
+    [Fact]
     public void RanksAndLevels()
     {
         Assert.Equal("22nd", RankHelper.Rankify(22));

@@ -22,6 +22,18 @@ internal static class StandIns
         return Server.Value;
     }
 
+    private static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    /// <summary>An address on this machine where nothing listens, for a connection that fails.</summary>
+    internal static string ClosedUrl() => $"http://127.0.0.1:{FreePort()}";
+
     private static readonly Lazy<string> StorageUrl = new(StartStorage);
 
     /// <summary>s3rver (stubs/storage) on a free port, with the program's storage settings pointed at it.</summary>
@@ -36,10 +48,7 @@ internal static class StandIns
         if (!Directory.Exists(Path.Combine(dir, "node_modules", "s3rver")))
             Process.Start(new ProcessStartInfo("npm", "ci --no-audit --no-fund") { WorkingDirectory = dir })!.WaitForExit();
 
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = FreePort();
         string data = Directory.CreateTempSubdirectory("s3rver").FullName;
         var node = Process.Start(new ProcessStartInfo("node",
             $"node_modules/s3rver/bin/s3rver.js -d \"{data}\" -a 127.0.0.1 -p {port} --silent --configure-bucket arena-files")

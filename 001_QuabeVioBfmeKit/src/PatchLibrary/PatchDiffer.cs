@@ -26,12 +26,12 @@ public static class PatchDiffer
         foreach (string id in newListed)
         {
             PatchObject o = to.Objects[id];
-            if (!oldListed.Contains(id))
+            if (!oldListed.TryGetValue(id, out string? oldId))
             {
                 diff.Objects.Add(Head(o, "added"));
                 continue;
             }
-            List<PatchStatChange> changes = CompareObject(from.Objects[id], o);
+            List<PatchStatChange> changes = CompareObject(from.Objects[oldId], o);
             if (changes.Count > 0)
             {
                 PatchObjectDiff d = Head(o, "changed");

@@ -188,8 +188,8 @@ public static class RatingExplain
             return e;
         }
 
-        int winners = replay.Players.Where(z => z.IsWinner).Count();
-        int losers = replay.Players.Where(z => !z.IsWinner).Count();
+        int winners = replay.Players.Where(z => !z.IsObserver && z.IsWinner).Count();
+        int losers = replay.Players.Where(z => !z.IsObserver && !z.IsWinner).Count();
         // Exactly one winner against two or more losers is treated as free-for-all, and the random
         // bonuses are skipped for it.
         bool ffa = winners == 1 && losers >= 2;

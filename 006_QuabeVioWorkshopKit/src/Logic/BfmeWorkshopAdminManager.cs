@@ -10,7 +10,7 @@ public static class BfmeWorkshopAdminManager
     public static async Task Unlist(BfmeWorkshopAuthInfo auth, string guid)
     {
         string reply = await HttpMarshal.PostString(BfmeWorkshopQueryManager.Url("unlist"),
-            JsonConvert.SerializeObject(new Dictionary<string, string> { ["guid"] = guid }), BfmeWorkshopQueryManager.Headers(auth));
+            JsonConvert.SerializeObject(new Dictionary<string, string> { ["guid"] = guid }), BfmeWorkshopQueryManager.Headers(auth)) ?? "";
         if (reply.Trim() != "ok")
             throw new InvalidOperationException(reply.Length == 0 ? "network" : reply);
     }

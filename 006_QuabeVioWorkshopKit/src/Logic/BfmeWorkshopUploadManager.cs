@@ -13,7 +13,7 @@ public static class BfmeWorkshopUploadManager
     public static async Task<BfmeWorkshopEntryPreview> Publish(BfmeWorkshopAuthInfo auth, BfmeWorkshopEntry entry)
     {
         string reply = await HttpMarshal.PostString(BfmeWorkshopQueryManager.Url("publish"),
-            JsonConvert.SerializeObject(entry), BfmeWorkshopQueryManager.Headers(auth));
+            JsonConvert.SerializeObject(entry), BfmeWorkshopQueryManager.Headers(auth)) ?? "";
         if (!reply.StartsWith('{'))
             throw new InvalidOperationException(reply.Length == 0 ? "network" : reply);
         return JsonConvert.DeserializeObject<BfmeWorkshopEntryPreview>(reply);
