@@ -15,7 +15,7 @@ namespace QuabeVio.HttpInstruments
     /// through here. Each entry of <c>headers</c> is sent as a request header. A reply that the
     /// server refused (a status other than 2xx) comes back as "" for text and as default for JSON.
     /// A connection that fails gives null for text (the callers read it as "network" or
-    /// "post_failed"), default for JSON and an empty array for bytes; only the updaters' GetFile
+    /// "post_failed"), default for JSON and an empty array for bytes; only GetFile (the updaters)
     /// and PutBytes throw.
     /// </summary>
     public static class HttpMarshal
