@@ -47,6 +47,7 @@ public static class BfmeSettingsManager
         }
 
         // Lines without " = " are not written back, and lines are joined with '\n' only.
+        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
         File.WriteAllText(path, string.Join('\n', optionsDictionary.Select(x => x.Key + " = " + x.Value)));
     }
 }
