@@ -22,7 +22,7 @@ public static class DonorEmoteApi
             ["shortcode"] = shortcode ?? "",
             ["pngBase64"] = Convert.ToBase64String(pngBytes ?? Array.Empty<byte>()),
         };
-        string txt = await HttpUtils.SetString(authInfo, "donor-subscription/emotes", JsonConvert.SerializeObject(body));
+        string txt = await HttpUtils.SetString(authInfo, "donor-subscription/emotes", JsonConvert.SerializeObject(body)) ?? "";
         // A JSON object means the upload was queued; anything else is passed back as the status
         // text.
         if (txt.StartsWith("{"))
