@@ -52,7 +52,7 @@ public static class NewsApi
         var response = await HttpUtils.SetString(authInfo, "news", JsonConvert.SerializeObject(post));
         // Only a body starting with "{" is treated as the saved post; any other reply, such as a
         // plain-text error, yields null.
-        return response.StartsWith("{") ? JsonConvert.DeserializeObject<NewsPost>(response) : null;
+        return response != null && response.StartsWith("{") ? JsonConvert.DeserializeObject<NewsPost>(response) : null;
     }
 
     public static async Task Delete(PlayerAuthenticationInfo authInfo, string id)
@@ -74,7 +74,7 @@ public static class NewsApi
     {
         var response = await HttpUtils.SetString(authInfo, "news/mod", JsonConvert.SerializeObject(post));
         // Same rule as Save: only a JSON object reply counts as success.
-        return response.StartsWith("{") ? JsonConvert.DeserializeObject<NewsPost>(response) : null;
+        return response != null && response.StartsWith("{") ? JsonConvert.DeserializeObject<NewsPost>(response) : null;
     }
 
     public static async Task DeleteModNews(PlayerAuthenticationInfo authInfo, string id)
@@ -97,7 +97,7 @@ public static class NewsApi
             authInfo, "news/upload_image", JsonConvert.SerializeObject(body));
 
         // Null covers both a non-object reply and an object with no "url" field.
-        return response.StartsWith("{")
+        return response != null && response.StartsWith("{")
             ? JsonConvert.DeserializeObject<UploadResponse>(response)?.Url
             : null;
     }
