@@ -206,7 +206,7 @@ public static class ReplaysApi
 
         // Only a JSON object body is the updated replay; any other text yields null. The text is
         // discarded here, and UpdateReplayRaw returns it instead.
-        if (res.StartsWith("{"))
+        if (res != null && res.StartsWith("{"))
         {
             return JsonConvert.DeserializeObject<ReplayInfo>(res);
         }
