@@ -73,7 +73,7 @@ namespace QuabeVio.Shared.API
 
         public static async Task<ReportInfo?> UpdateReport(PlayerAuthenticationInfo? authInfo, ReportInfo report)
         {
-            string result = await HttpUtils.SetString(authInfo, "reports", JsonConvert.SerializeObject(report));
+            string result = await HttpUtils.SetString(authInfo, "reports", JsonConvert.SerializeObject(report)) ?? "";
             // Only a JSON object counts as success; any other reply, error text included, yields
             // null.
             if (result.StartsWith("{"))
@@ -86,7 +86,7 @@ namespace QuabeVio.Shared.API
             string result = await HttpUtils.SetString(authInfo, "reports/archive", archived ? "1" : "0", new Dictionary<string, string>
             {
                 ["id"] = reportId
-            });
+            }) ?? "";
             if (result.StartsWith("{"))
                 return JsonConvert.DeserializeObject<ReportInfo>(result);
             return null;
@@ -107,7 +107,7 @@ namespace QuabeVio.Shared.API
             // server the same way.
             if (!string.IsNullOrEmpty(groupId)) q["group"] = groupId;
             // A null note is sent as an empty body rather than omitted.
-            string result = await HttpUtils.SetString(authInfo, "reports/closeCase", note ?? "", q);
+            string result = await HttpUtils.SetString(authInfo, "reports/closeCase", note ?? "", q) ?? "";
             if (result.StartsWith("["))
                 return JsonConvert.DeserializeObject<List<ReportInfo>>(result);
             return null;
