@@ -71,6 +71,7 @@ public class SharedRatingTests
         Assert.Equal((1015, 2, 3), (p.AddWin(5).Score, p.AddWin(5).Wins, p.AddWin(5).WinStreak));
         Assert.Equal((1005, 0), (p.AddLoss(5).Score, p.AddLoss(5).WinStreak));
         Assert.Equal(1000, p.TakePoints(50).Score);
+        Assert.Equal(900, new LadderPlayerData("b", 900, 0, 1, 0, 1).TakePoints(50).Score);
 
         var season = new LadderSeasonConfig { Mode = "date", NextWipeMs = 1000 };
         Assert.True(season.IsWipeDue(1000));

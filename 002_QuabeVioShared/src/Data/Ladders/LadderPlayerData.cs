@@ -104,7 +104,7 @@ public struct LadderPlayerData
 
     // Step the score down toward cap, clearing the active win streak (wins/losses untouched).
     public LadderPlayerData TakePoints(int pointsToTake, int cap = 1000) =>
-        new(AccountUuid, Math.Max(Score - pointsToTake, cap), Wins, Losses, 0, Rank);
+        new(AccountUuid, Math.Max(Score - pointsToTake, Math.Min(Score, cap)), Wins, Losses, 0, Rank);
     
     public LadderPlayerData WithNewRank(int newRank) =>
         new(AccountUuid, Score, Wins, Losses, WinStreak, newRank);
