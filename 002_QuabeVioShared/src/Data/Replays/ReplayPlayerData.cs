@@ -123,11 +123,11 @@ public struct ReplayPlayerData
 
 	public int DeltaWithRandomBonus(int baseDelta)
 	{
-		// A zero or negative base is passed straight through, signed by the result alone, with no
-		// bonus or cut. A loser given -5 gets back 5.
+		// A zero or negative base is taken by its size, signed by the result alone, with no
+		// bonus or cut. A loser given -5 gets back -5.
 		if (baseDelta <= 0)
 		{
-			return IsWinner ? baseDelta : -baseDelta;
+			return IsWinner ? -baseDelta : baseDelta;
 		}
 
 		if (!IsWinner)
