@@ -21,7 +21,7 @@ public static class PlayerLevels
     /// </summary>
     public const int MaxLevel = 20;
     /// <summary>
-    /// Levels below this use the first track and levels from here on use the second; it is also the
+    /// Levels up to this use the first track and levels above it use the second; it is also the
     /// level where Halo and Ribbon first appear.
     /// </summary>
     public const int TrackLength = 10;
@@ -69,9 +69,9 @@ public static class PlayerLevels
         "M32,3 L34.2,5.6 L32,8.2 L29.8,5.6 Z";
 
     /// <summary>
-    /// Start of the track the level belongs to: 1 below TrackLength, TrackLength + 1 from there on.
+    /// Start of the track the level belongs to: 1 up to TrackLength, TrackLength + 1 above it.
     /// </summary>
-    public static int TrackStart(int level) => level < TrackLength ? 1 : TrackLength + 1;
+    public static int TrackStart(int level) => level <= TrackLength ? 1 : TrackLength + 1;
 
     /// <summary>
     /// Insignia colour per level, level 1 first.
