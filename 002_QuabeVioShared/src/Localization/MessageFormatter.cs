@@ -410,7 +410,7 @@ public static class MessageFormatter
                 case PoundNode:
                     // # prints the number minus the offset; with {n, plural, offset:1 ...} and n =
                     // 3, # renders 2.
-                    if (pluralValue.HasValue) sb.Append(FormatNumber(pluralValue.Value - offset, true, culture));
+                    if (pluralValue.HasValue) sb.Append(FormatNumber(pluralValue.Value - offset, false, culture));
                     break;
                 case ArgNode a:
                 {
