@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Security.Principal;
@@ -18,7 +19,13 @@ namespace QuabeVio.OnlinePortal
             {
                 var exePath = Process.GetCurrentProcess().MainModule.FileName ?? "";
 
-                Process.Start(new ProcessStartInfo(exePath) { UseShellExecute = true, Verb = "runas", WorkingDirectory = Path.GetDirectoryName(exePath)! });
+                try
+                {
+                    Process.Start(new ProcessStartInfo(exePath) { UseShellExecute = true, Verb = "runas", WorkingDirectory = Path.GetDirectoryName(exePath)! });
+                }
+                catch (Win32Exception)
+                {
+                }
 
                 Shutdown();
 
