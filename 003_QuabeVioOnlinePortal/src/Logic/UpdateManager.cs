@@ -98,7 +98,7 @@ namespace QuabeVio.OnlinePortal.Logic
             // stage the download in a scratch subfolder, not the exe directory
             Directory.CreateDirectory(StagingDirectory);
 
-            await HttpMarshal.GetFile("https://files.example/application-builds/online-portal-main", StagedExePath,
+            await HttpMarshal.GetFile($"https://files.example/application-builds/{AppName}-{branch}", StagedExePath,
                 new System.Collections.Generic.Dictionary<string, string>(),
                 (int downloadProgress) =>
                 {
