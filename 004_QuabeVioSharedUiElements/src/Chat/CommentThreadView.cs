@@ -799,10 +799,10 @@ public class CommentThreadView : UserControl
         {
             // Take the server's reaction list for this comment.
             c.Reactions = reactions;
-            // Clearing the signature makes the next quiet poll see a change and replace the local
+            // Marking the signature stale makes the next quiet poll see a change and replace the local
             // patch with the server's full list.
-            _signature = ""; // force the next poll to re-render
-            Render();
+            _signature = "stale"; // force the next poll to re-render
+            if (_editingId == "") Render();
             Changed?.Invoke();
         }
         else { _status!.Text = ErrorText(error); _status.Foreground = Warn; }
