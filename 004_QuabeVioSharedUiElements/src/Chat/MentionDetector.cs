@@ -24,7 +24,8 @@ public static class MentionDetector
       if (at < 0) return false;
       int end = at + needle.Length;
       // The char right AFTER the match must not continue a name.
-      if (end >= messageText.Length || !IsNameChar(messageText[end]))
+      if (end >= messageText.Length || !IsNameChar(messageText[end])
+          || (messageText[end] == '.' && (end + 1 >= messageText.Length || !char.IsLetterOrDigit(messageText[end + 1]))))
         return true;
       // Resumes after the rejected match; e.g. "@Donny @Don" rejects the first and accepts the
       // second.
