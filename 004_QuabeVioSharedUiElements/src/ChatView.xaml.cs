@@ -376,8 +376,12 @@ namespace QuabeVio.SharedUi.Elements
                 chatMessages.Children.RemoveAt(0);
             }
 
-            // Same-sender continuation rows left at the top have lost their header; drop them too.
-            while (chatMessages.Children.Count > 0 && chatMessages.Children[0] is ChatMessageBody)
+            // Same-sender continuation rows left at the top have lost their header; drop them too,
+            // unless every row is a continuation row, in which case they are kept.
+            bool hasHeaderRow = false;
+            foreach (UIElement child in chatMessages.Children)
+                if (!(child is ChatMessageBody)) { hasHeaderRow = true; break; }
+            while (hasHeaderRow && chatMessages.Children.Count > 0 && chatMessages.Children[0] is ChatMessageBody)
             {
                 ForgetRow(chatMessages.Children[0]);
                 chatMessages.Children.RemoveAt(0);
