@@ -259,7 +259,8 @@ namespace QuabeVio.SharedUi.Elements
                             Duration = TimeSpan.FromSeconds(TabStyle == TabStyle.Rectangle ? 0 : (animateOut ? 0.1 : 0.2)),
                             EasingFunction = new QuadraticEase()
                         };
-                        ((Label)((Grid)labels.Children[_selected]).Children[0]).Foreground.BeginAnimation(SolidColorBrush.ColorProperty, highlight);
+                        if (_selected >= 0 && _selected < labels.Children.Count)
+                            ((Label)((Grid)labels.Children[_selected]).Children[0]).Foreground.BeginAnimation(SolidColorBrush.ColorProperty, highlight);
                     });
                 });
                 // Raised before the glow finishes; handlers see the new index but not the final
@@ -353,8 +354,9 @@ namespace QuabeVio.SharedUi.Elements
                     indicator.SetValue(WidthProperty, ((FrameworkElement)labels.Children[_selected]).ActualWidth);
                 }
             }
-            // Reads labels.Children[_selected], so it needs a valid selection; in fixed-width mode
-            // a -1 selection is not checked first.
+            // Reads labels.Children[_selected], so it needs a valid selection; without one the
+            // indicator is left as it is.
+            if (_selected < 0 || _selected >= labels.Children.Count) return;
             indicator.BeginAnimation(MarginProperty, null);
             indicator.SetValue(MarginProperty, new Thickness(
                 ((FrameworkElement)labels.Children[_selected]).TransformToVisual(content).Transform(new System.Windows.Point(0, 0)).X, 0, 0, 0)
