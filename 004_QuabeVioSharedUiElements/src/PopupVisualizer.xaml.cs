@@ -111,7 +111,7 @@ namespace QuabeVio.SharedUi.Elements
 
 			if (Instance.popups.Children.Count > 0)
 			{
-				var bgFadeAnim = new DoubleAnimation(0, TimeSpan.FromSeconds(0.2)) { EasingFunction = new QuadraticEase() };
+				var bgFadeAnim = new DoubleAnimation(1, TimeSpan.FromSeconds(0.2)) { EasingFunction = new QuadraticEase() };
 				Instance.background.BeginAnimation(UIElement.OpacityProperty, bgFadeAnim);
 				// Requires the parent to be a Panel with a sibling named "content", or the cast or
 				// First throws.
