@@ -77,7 +77,7 @@ public partial class StringTypeEditor : UserControl
                 withTipsValueField.SelectedItem = Options.Any(x => x.Key == _fieldValue)
                     ? withTipsValueField.Items[Options.FindIndex(x => x.Key == _fieldValue)]
                     : Options.Count > 0
-                        ? Options.First().Key
+                        ? withTipsValueField.Items[0]
                         : null;
 
             placeholder.Visibility = _inputMode == InputType.Regular && _fieldValue == ""
@@ -186,7 +186,7 @@ public partial class StringTypeEditor : UserControl
                 withTipsValueField.SelectedItem = Options.Any(x => x.Key == _fieldValue)
                     ? withTipsValueField.Items[Options.FindIndex(x => x.Key == _fieldValue)]
                     : Options.Count > 0
-                        ? Options.First().Key
+                        ? withTipsValueField.Items[0]
                         : null;
 
             IgnoreFieldValueChange = false;
