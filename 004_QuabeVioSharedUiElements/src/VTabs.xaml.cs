@@ -332,6 +332,11 @@ public partial class VTabs : UserControl
 		// selection.
 		_tabs = [.. _entries.Where(x => x.Kind == VTabEntryKind.Tab && x.Content != null).Select(x => x.Content!)];
 
+		foreach (Label oldLabel in labels.Children.OfType<Label>())
+		{
+			oldLabel.Content = null;
+		}
+
 		labels.Children.Clear();
 		backgroundRectangles.Children.Clear();
 		_tabChildIndices.Clear();
