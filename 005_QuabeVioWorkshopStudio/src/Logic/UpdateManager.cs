@@ -141,7 +141,7 @@ public static class UpdateManager
         try
         {
             Directory.CreateDirectory(StagingDirectory);
-            await HttpMarshal.GetFile("https://files.example/application-builds/workshop-studio-main", StagedExePath, new Dictionary<string, string>(), new Action<int>(
+            await HttpMarshal.GetFile($"https://files.example/application-builds/{AppName}-{branch}", StagedExePath, new Dictionary<string, string>(), new Action<int>(
                 (downloadProgress) =>
                 {
                     progressChanged?.Invoke(downloadProgress);
