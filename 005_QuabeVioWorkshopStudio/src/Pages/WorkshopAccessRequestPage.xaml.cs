@@ -122,7 +122,7 @@ namespace QuabeVio.WorkshopStudio.Pages
                     title = "Your request is with the team";
                     // With no messages the request is still unread. With any messages, the wording
                     // assumes the user has already answered.
-                    body = view.Messages.Count > 0
+                    body = view.Messages != null && view.Messages.Count > 0
                         ? "You have answered. It is back with the team."
                         : "Nobody has picked it up yet. You will not need to send it again.";
                     break;
