@@ -34,6 +34,10 @@ public class WorkshopKitHotkeyTests : IDisposable
         Assert.Equal(2, keys.Count);
         Assert.Equal(("Q", ""), (keys["CONTROLBAR:BUILD"], keys["controlbar:sell"]));
         Assert.True(BfmeHotkeyManager.Load().KeySets["mod:g1"].ContainsKey("CONTROLBAR:BUILD"));
+        // A settings file that another launcher holds open is not replaced with the defaults.
+        using (File.Open(BfmeHotkeyManager.SettingsPath, FileMode.Open, FileAccess.Read, FileShare.None))
+            Assert.Throws<IOException>(() => BfmeHotkeyManager.SetKey("mod:g1", "X", 'x'));
+        Assert.Equal(2, BfmeHotkeyManager.GetKeys("mod:g1").Count);
 
         BfmeHotkeyManager.SetKeys("mod:g1", new Dictionary<string, string> { ["X"] = "X" }, replace: false);
         Assert.Equal(3, BfmeHotkeyManager.GetKeys("mod:g1").Count);

@@ -77,14 +77,44 @@ namespace QuabeVio.WorkshopKit.Logic
             }
         }
 
+        // Like Load, but a file that exists and cannot be read is retried and then throws, so
+        // Update never saves defaults over stored settings. Malformed JSON still gives defaults.
+        private static BfmeHotkeySettings LoadForUpdate()
+        {
+            for (var attempt = 0;; attempt++)
+            {
+                string text;
+                try
+                {
+                    if (!File.Exists(SettingsPath))
+                        return new BfmeHotkeySettings();
+                    text = File.ReadAllText(SettingsPath);
+                }
+                catch (IOException) when (attempt < 5)
+                {
+                    System.Threading.Thread.Sleep(50);
+                    continue;
+                }
+
+                try
+                {
+                    return JsonConvert.DeserializeObject<BfmeHotkeySettings>(text) ?? new BfmeHotkeySettings();
+                }
+                catch
+                {
+                    return new BfmeHotkeySettings();
+                }
+            }
+        }
+
         public static void Update(Action<BfmeHotkeySettings> change)
         {
             lock (Gate)
             {
-                // Load is called inside the same lock, which is reentrant for this thread. The
+                // The settings are read again inside the same lock. The
                 // change then always applies to what is on disk, not to a stale copy held by the
                 // caller.
-                var settings = Load();
+                var settings = LoadForUpdate();
                 change(settings);
                 Directory.CreateDirectory(ConfigUtils.ConfigDirectory);
                 // A per-process temporary name keeps two launcher instances from writing the same
