@@ -72,10 +72,13 @@ internal static class VerifiedHashIndex
 
     internal static async Task<string> HashAndRemember(string path)
     {
+        // Size and write time are read before hashing, so a file that changes while it is hashed
+        // no longer matches its record and gets rehashed next time.
+        var info = new FileInfo(path);
+        info.Refresh();
         var md5 = await FileUtils.Hash(path);
-        if (md5 != "-1")
+        if (md5 != "-1" && info.Exists)
         {
-            var info = new FileInfo(path);
             lock (Gate)
             {
                 Records()[Key(path)] = new Record
