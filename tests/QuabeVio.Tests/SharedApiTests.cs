@@ -76,6 +76,10 @@ public class SharedApiTests
         Assert.Equal("Renamed", JsonConvert.DeserializeObject<PlayerAccount>(_server.Last("/api/accounts").Body).DisplayName);
         _server.SetReply("POST", "/api/accounts", JsonConvert.SerializeObject(account));
         Assert.Equal("Renamed", (await AccountsApi.UpdateAccount(Me, account))!.Value.DisplayName);
+        // A connection that fails gives no account and no reason, rather than ending the caller.
+        HttpUtils.ServerUrl = StandIns.ClosedUrl();
+        try { Assert.Equal((null, ""), await AccountsApi.UpdateAccountDetailed(Me, account)); }
+        finally { HttpUtils.ServerUrl = _server.Url; }
 
         _server.SetReply("POST", "/api/achievements/grant", "ok");
         Assert.True(await AchievementsApi.Grant(Me, "u2", "first_win"));

@@ -68,7 +68,7 @@ namespace QuabeVio.Shared.API
         {
             // The whole account is serialized as the body, so every field on the local copy is
             // sent, not only the edited ones.
-            var response = await HttpUtils.SetString(authInfo, "accounts", JsonConvert.SerializeObject(account));
+            var response = await HttpUtils.SetString(authInfo, "accounts", JsonConvert.SerializeObject(account)) ?? "";
             // Server returns the saved account JSON on success, a plain error message otherwise.
             return response.StartsWith("{") ? (JsonConvert.DeserializeObject<PlayerAccount>(response), "") : ((PlayerAccount?)null, response);
         }

@@ -15,7 +15,7 @@ namespace QuabeVio.Shared.API
 
         public static async Task<AdminMessage?> SendOrUpdate(PlayerAuthenticationInfo authInfo, AdminMessage message)
         {
-            var response = await HttpUtils.SetString(authInfo, "admin-messages", JsonConvert.SerializeObject(message));
+            var response = await HttpUtils.SetString(authInfo, "admin-messages", JsonConvert.SerializeObject(message)) ?? "";
             // Same convention as account updates: JSON on success, otherwise plain text, which is
             // discarded here and reported only as null.
             return response.StartsWith("{") ? JsonConvert.DeserializeObject<AdminMessage>(response) : null;

@@ -16,7 +16,7 @@ namespace QuabeVio.Shared.API
         {
             // The reply is read as text first, because the service may answer with something other
             // than a JSON entry.
-            string res = await HttpUtils.SetString(authInfo, "changelog", JsonConvert.SerializeObject(entry));
+            string res = await HttpUtils.SetString(authInfo, "changelog", JsonConvert.SerializeObject(entry)) ?? "";
             // Only a reply starting with "{" is parsed as an entry; any other text, including an
             // empty reply, gives null.
             if (res.StartsWith("{"))

@@ -24,7 +24,7 @@ public static class CryptoDonationApi
         string r = await HttpUtils.SetString(authInfo, "crypto-donations/visibility", JsonConvert.SerializeObject(new Dictionary<string, string>
         {
             ["show"] = show ? "true" : "false",
-        }));
+        })) ?? "";
         // Only a JSON object is read as a panel; any other reply, such as an error word, gives
         // null.
         return r.StartsWith("{") ? JsonConvert.DeserializeObject<CryptoDonationPanel>(r) : null;

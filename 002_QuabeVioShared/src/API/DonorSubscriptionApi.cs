@@ -38,7 +38,7 @@ public static class DonorSubscriptionApi
         if (backgroundId != null)
             body["backgroundId"] = backgroundId;
         var json = JsonConvert.SerializeObject(body);
-        var r = await HttpUtils.SetString(authInfo, "donor-subscription/picks", json);
+        var r = await HttpUtils.SetString(authInfo, "donor-subscription/picks", json) ?? "";
         // Server's /picks response echoes the DonorSubscription row so clients don't have to
         // round-trip another GET after a save.
         if (r.StartsWith("{"))
@@ -57,7 +57,7 @@ public static class DonorSubscriptionApi
             ["channelId"] = channelId ?? ""
         });
         // Like /picks, a JSON object reply is the updated subscription row.
-        var r = await HttpUtils.SetString(authInfo, "donor-subscription/youtube", json);
+        var r = await HttpUtils.SetString(authInfo, "donor-subscription/youtube", json) ?? "";
         if (r.StartsWith("{"))
             return JsonConvert.DeserializeObject<DonorSubscription>(r);
         return null;

@@ -20,8 +20,8 @@ public static class FeaturedStreamersApi
     }
     public static async Task<FeaturedStreamer?> Set(PlayerAuthenticationInfo authInfo, FeaturedStreamer streamer)
     {
-        string response = await HttpUtils.SetString(authInfo, "featured-streamers", JsonConvert.SerializeObject(streamer));
-        // The reply is not null-checked here, unlike the other APIs; a JSON object is the saved
+        string response = await HttpUtils.SetString(authInfo, "featured-streamers", JsonConvert.SerializeObject(streamer)) ?? "";
+        // A missing reply counts as empty, as in the other APIs; a JSON object is the saved
         // streamer, any other text yields null.
         if (response.StartsWith("{"))
         {
