@@ -140,9 +140,9 @@ namespace QuabeVio.SharedUi.Elements
             // where it is. Out-of-range numbers are clamped, so 400 gives 1.0.
             if ((slider_hue.RelativePosition * 360).ToString() != textbox_hue.Text)
             {
-                if (int.TryParse(textbox_hue.Text == "" ? "0" : textbox_hue.Text, out var num1))
+                if (int.TryParse(textbox_hue.Text == "" ? "0" : textbox_hue.Text, out var hue))
                 {
-                    slider_hue.RelativePosition = (double)System.Math.Clamp(num1, 0, 360) / 360;
+                    slider_hue.RelativePosition = (double)System.Math.Clamp(hue, 0, 360) / 360;
                 }
             }
         }
@@ -154,9 +154,9 @@ namespace QuabeVio.SharedUi.Elements
         {
             if ((slider_saturation.RelativePosition * 100).ToString() != textbox_saturation.Text)
             {
-                if (int.TryParse(textbox_saturation.Text == "" ? "0" : textbox_saturation.Text, out var num2))
+                if (int.TryParse(textbox_saturation.Text == "" ? "0" : textbox_saturation.Text, out var saturation))
                 {
-                    slider_saturation.RelativePosition = (double)System.Math.Clamp(num2, 0, 100) / 100;
+                    slider_saturation.RelativePosition = (double)System.Math.Clamp(saturation, 0, 100) / 100;
                 }
             }
         }
@@ -165,9 +165,9 @@ namespace QuabeVio.SharedUi.Elements
         {
             if ((slider_value.RelativePosition * 100).ToString() != textbox_value.Text)
             {
-                if (int.TryParse(textbox_value.Text == "" ? "0" : textbox_value.Text, out var num3))
+                if (int.TryParse(textbox_value.Text == "" ? "0" : textbox_value.Text, out var value))
                 {
-                    slider_value.RelativePosition = (double)System.Math.Clamp(num3, 0, 100) / 100;
+                    slider_value.RelativePosition = (double)System.Math.Clamp(value, 0, 100) / 100;
                 }
             }
         }

@@ -46,7 +46,7 @@ public partial class Shine
         // The 30-wide band is 600000 tall and centred on zero so that, once turned -45 degrees, it
         // still spans the whole element. It slides from -ActualWidth to ActualWidth, read only
         // when the sweep starts.
-        RectAnimation reixAnimation =
+        RectAnimation sweepAnimation =
             new()
             {
                 From = new Rect(-ActualWidth, -300000, 30, 600000),
@@ -55,7 +55,7 @@ public partial class Shine
                 RepeatBehavior = RepeatBehavior.Forever
             };
 
-        ClipRectangleGeometry.BeginAnimation(RectangleGeometry.RectProperty, reixAnimation);
+        ClipRectangleGeometry.BeginAnimation(RectangleGeometry.RectProperty, sweepAnimation);
     }
 
     private void StopAnimation()
