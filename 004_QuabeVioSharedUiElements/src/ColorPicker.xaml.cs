@@ -27,7 +27,7 @@ namespace QuabeVio.SharedUi.Elements
                 // Truncates rather than rounds, so it can be one below the text boxes. A
                 // saturation position of 0.456 reads back as 45 while its box shows 46. Hue runs
                 // 0–360; saturation and value run 0–100.
-                return new HSVColor((double)((int)(slider_hue.RelativePosition * 360)), (double)((int)(slider_saturation.RelativePosition * 100)), (double)((int)(slider_value.RelativePosition * 100)));
+                return new HSVColor((int)(slider_hue.RelativePosition * 360), (int)(slider_saturation.RelativePosition * 100), (int)(slider_value.RelativePosition * 100));
             }
             set
             {
