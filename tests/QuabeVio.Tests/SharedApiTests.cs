@@ -150,6 +150,11 @@ public class SharedApiTests
         var stats = _server.Last("/api/stats/general");
         AssertAuth(stats, "unauthenticated", "");
         Assert.Equal(("a", "p1,p2", "~"), (stats.Query["arenaId"], stats.Query["patchIds"], stats.Query["fromMs"]));
+
+        // A map's versus records are the Players of its board; the leaderboard holds only best times.
+        _server.SetReply("GET", "/api/custommaps/board", "{\"MapId\":\"m1\",\"Players\":[{\"DisplayName\":\"Ann\",\"Wins\":3}]}");
+        var versus = (await CustomMapsApi.GetVersusRecord(Me, "m1")).Single();
+        Assert.Equal(("Ann", 3, "m1"), (versus.DisplayName, versus.Wins, _server.Last("/api/custommaps/board").Query["id"]));
     }
 
     [Fact]

@@ -39,9 +39,8 @@ public static partial class CustomMapsApi
     /// <summary>Versus records for one map.</summary>
     public static async Task<List<CustomMapVersusRecord>> GetVersusRecord(PlayerAuthenticationInfo authInfo, string mapId)
     {
-        // This calls the same leaderboard endpoint as GetLeaderboard and only deserializes the
-        // reply into versus records.
-        List<CustomMapVersusRecord>? list = await HttpUtils.GetJson<List<CustomMapVersusRecord>>(authInfo, "custommaps/leaderboard", new Dictionary<string, string> { { "id", mapId } });
+        // The leaderboard endpoint holds best times only; the per-player records are the Players of the map's board.
+        List<CustomMapVersusRecord>? list = (await GetBoard(authInfo, mapId))?.Players;
         return list ?? new List<CustomMapVersusRecord>();
     }
 
